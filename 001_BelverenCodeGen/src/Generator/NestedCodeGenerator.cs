@@ -1,0 +1,71 @@
+namespace Belveren.CodeGen.Generator
+{
+	using System;
+	using System.CodeDom;
+    using Belveren.CodeGen.Model;
+
+	/// <summary>
+	/// Generator for a type nested inside the type of a parent generator.
+	/// </summary>
+	public abstract class NestedCodeGenerator<TModel> : CodeGenerator<TModel>
+		where TModel : IModelType
+	{
+        private string nestedTypeName;
+        private IGenerator parentGenerator;
+
+        public NestedCodeGenerator()
+		{}
+
+		public NestedCodeGenerator(TModel model, IGenerator parentGenerator, string nestedTypeName)
+		{
+			if (parentGenerator == null)
+				throw new ArgumentNullException("parentGenerator");
+
+			this.nestedTypeName = nestedTypeName;
+			this.parentGenerator = parentGenerator;
+            this.AttachModel(model);
+		}
+
+		public override IGenerator ParentGenerator
+		{
+			get { return this.parentGenerator; }
+			set 
+			{
+				// Compares the current parent, not the new value, with this instance.
+				if (this.parentGenerator == this)
+					throw new InvalidOperationException();
+
+				this.parentGenerator = value; 
+			}
+		}
+
+		public override string TypeName
+		{
+			get
+			{
+				// Without an explicit nested name the model name is used.
+				if (String.IsNullOrEmpty(this.nestedTypeName))
+					return this.model.Name;
+
+				return this.nestedTypeName;
+			}
+			set { this.nestedTypeName = value; }
+		}
+
+		public override CodeTypeReference CreateTypeReference()
+		{
+			if (this.parentGenerator == null)
+				return this.model.CreateTypeReference();
+
+			// The parent must also be an ICodeGenerator to build the enclosing type reference.
+			ICodeGenerator nestedGenerator = this.parentGenerator as ICodeGenerator;
+
+			if (nestedGenerator == null)
+				throw new InvalidOperationException();
+
+			// Uses the nested name field directly, so an empty one is not replaced by the model
+			// name here.
+			return Util.GetNestedTypeReference(nestedGenerator.CreateTypeReference(), this.nestedTypeName);
+		}
+	}
+}

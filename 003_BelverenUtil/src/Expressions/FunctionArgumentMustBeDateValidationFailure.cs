@@ -1,0 +1,13 @@
+namespace Belveren.Util.Expressions {
+	using Belveren.Util.Validation;
+
+	public class FunctionArgumentMustBeDateValidationFailure : ValidationFailure {
+		/// <summary>
+		/// ArgIndex is the 1-based position of the argument.
+		/// </summary>
+		internal FunctionArgumentMustBeDateValidationFailure(string func, int argIndex) {
+			Tokens["Function"] = func;
+			Tokens["ArgIndex"] = argIndex.ToString();
+		}
+	}
+}
