@@ -371,7 +371,7 @@ namespace Belveren.CodeGen
                                 // wins. The model argument is then created from its declared type
                                 // by passing the IPartiallyDeclaredType to that type's
                                 // constructor.
-                                if (ct.GetParameters().Length == 2 && typeof(IPartiallyDeclaredType).IsAssignableFrom(ct.GetParameters()[0].ParameterType) && typeof(ICodeGenerator).IsAssignableFrom(ct.GetParameters()[1].ParameterType))
+                                if (ct.GetParameters().Length == 2 && typeof(IPartiallyDeclaredType).IsAssignableFrom(ct.GetParameters()[0].ParameterType) && typeof(Belveren.CodeGen.Generator.ICodeGenerator).IsAssignableFrom(ct.GetParameters()[1].ParameterType))
                                 {
                                     ctor = ct;
                                     break;

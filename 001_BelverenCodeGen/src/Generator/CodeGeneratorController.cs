@@ -24,7 +24,7 @@ namespace Belveren.CodeGen.Generator
         {
             string fileName = file.Name;
 
-            CodeNamespace ns = new CodeNamespace(fileNamespace);
+            System.CodeDom.CodeNamespace ns = new System.CodeDom.CodeNamespace(fileNamespace);
 
             CodeConstructor snippetCtor = null;
 

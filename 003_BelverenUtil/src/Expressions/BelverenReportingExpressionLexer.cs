@@ -737,7 +737,7 @@ namespace Belveren.Util.Expressions {
 			private static readonly char[] DFA2_max = DFA.UnpackEncodedStringToUnsignedChars(DFA2_maxS);
 			private static readonly short[] DFA2_accept = DFA.UnpackEncodedString(DFA2_acceptS);
 			private static readonly short[] DFA2_special = DFA.UnpackEncodedString(DFA2_specialS);
-			private static readonly short[][] DFA2_transition = DFA.UnpackEncodedStringArray(DFA2_transitionS);
+			private static readonly short[][] DFA2_transition = System.Array.ConvertAll<string, short[]>(DFA2_transitionS, DFA.UnpackEncodedString);
 
 			public DFA2(BaseRecognizer recognizer) {
 				this.recognizer = recognizer;

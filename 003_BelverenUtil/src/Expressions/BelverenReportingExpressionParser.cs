@@ -5,7 +5,7 @@ using Antlr.Runtime;
 
 namespace Belveren.Util.Expressions
 {
-public class BelverenReportingExpressionParser : Parser {
+public class BelverenReportingExpressionParser : Antlr.Runtime.Parser {
     public const int UCHAR = 24;
     public const int LT = 10;
     public const int SYMBOL = 27;
@@ -294,7 +294,7 @@ public class BelverenReportingExpressionParser : Parser {
         try {
             PushFollow(FOLLOW_expr2_in_expr1472);
             e1 = expr2();
-            state.followingStackPointer--;
+            state._fsp--;
 
             exprVal = e1;
             while (true) 
@@ -313,7 +313,7 @@ public class BelverenReportingExpressionParser : Parser {
                     Match(input,OR,FOLLOW_OR_in_expr1484); 
                     PushFollow(FOLLOW_expr2_in_expr1489);
                     e2 = expr2();
-                    state.followingStackPointer--;
+                    state._fsp--;
 
                     e1 = exprVal = LogicalExpression.Create(e1, e2, LogicalExpression.Type.Or);
                 }
@@ -321,7 +321,7 @@ public class BelverenReportingExpressionParser : Parser {
                     Match(input,AND,FOLLOW_AND_in_expr1497); 
                     PushFollow(FOLLOW_expr2_in_expr1501);
                     e2 = expr2();
-                    state.followingStackPointer--;
+                    state._fsp--;
 
                     e1 = exprVal = LogicalExpression.Create(e1, e2, LogicalExpression.Type.And);
                 }
@@ -348,7 +348,7 @@ public class BelverenReportingExpressionParser : Parser {
         try {
             PushFollow(FOLLOW_expr3_in_expr2526);
             e1 = expr3();
-            state.followingStackPointer--;
+            state._fsp--;
 
             exprVal = e1;
             while (true) 
@@ -386,7 +386,7 @@ public class BelverenReportingExpressionParser : Parser {
                         Match(input,LT,FOLLOW_LT_in_expr2538); 
                         PushFollow(FOLLOW_expr3_in_expr2543);
                         e2 = expr3();
-                        state.followingStackPointer--;
+                        state._fsp--;
 
                         e1 = exprVal = LogicalExpression.Create(e1, e2, LogicalExpression.Type.LessThan);
                         break;
@@ -394,7 +394,7 @@ public class BelverenReportingExpressionParser : Parser {
                         Match(input,GT,FOLLOW_GT_in_expr2551); 
                         PushFollow(FOLLOW_expr3_in_expr2556);
                         e2 = expr3();
-                        state.followingStackPointer--;
+                        state._fsp--;
 
                         e1 = exprVal = LogicalExpression.Create(e1, e2, LogicalExpression.Type.GreaterThan);
                         break;
@@ -402,7 +402,7 @@ public class BelverenReportingExpressionParser : Parser {
                         Match(input,LTE,FOLLOW_LTE_in_expr2564); 
                         PushFollow(FOLLOW_expr3_in_expr2568);
                         e2 = expr3();
-                        state.followingStackPointer--;
+                        state._fsp--;
 
                         e1 = exprVal = LogicalExpression.Create(e1, e2, LogicalExpression.Type.LessThanEqual);
                         break;
@@ -410,7 +410,7 @@ public class BelverenReportingExpressionParser : Parser {
                         Match(input,GTE,FOLLOW_GTE_in_expr2576); 
                         PushFollow(FOLLOW_expr3_in_expr2580);
                         e2 = expr3();
-                        state.followingStackPointer--;
+                        state._fsp--;
 
                         e1 = exprVal = LogicalExpression.Create(e1, e2, LogicalExpression.Type.GreaterThanEqual);
                         break;
@@ -418,7 +418,7 @@ public class BelverenReportingExpressionParser : Parser {
                         Match(input,EQ,FOLLOW_EQ_in_expr2588); 
                         PushFollow(FOLLOW_expr3_in_expr2593);
                         e2 = expr3();
-                        state.followingStackPointer--;
+                        state._fsp--;
 
                         e1 = exprVal = LogicalExpression.Create(e1, e2, LogicalExpression.Type.Equal);
                         break;
@@ -426,7 +426,7 @@ public class BelverenReportingExpressionParser : Parser {
                         Match(input,NEQ,FOLLOW_NEQ_in_expr2601); 
                         PushFollow(FOLLOW_expr3_in_expr2605);
                         e2 = expr3();
-                        state.followingStackPointer--;
+                        state._fsp--;
 
                         e1 = exprVal = LogicalExpression.Create(e1, e2, LogicalExpression.Type.NotEqual);
                         break;
@@ -451,7 +451,7 @@ public class BelverenReportingExpressionParser : Parser {
         try {
             PushFollow(FOLLOW_expr4_in_expr3631);
             e1 = expr4();
-            state.followingStackPointer--;
+            state._fsp--;
 
             exprVal = e1;
             while (true) 
@@ -470,7 +470,7 @@ public class BelverenReportingExpressionParser : Parser {
                     Match(input,ADDSIGN,FOLLOW_ADDSIGN_in_expr3643); 
                     PushFollow(FOLLOW_expr4_in_expr3647);
                     e2 = expr4();
-                    state.followingStackPointer--;
+                    state._fsp--;
 
                     e1 = exprVal = AdditionExpression.Create(e1, e2);
                 }
@@ -478,7 +478,7 @@ public class BelverenReportingExpressionParser : Parser {
                     Match(input,MINSIGN,FOLLOW_MINSIGN_in_expr3655); 
                     PushFollow(FOLLOW_expr4_in_expr3659);
                     e2 = expr4();
-                    state.followingStackPointer--;
+                    state._fsp--;
 
                     e1 = exprVal = SubtractionExpression.Create(e1, e2);
                 }
@@ -505,7 +505,7 @@ public class BelverenReportingExpressionParser : Parser {
         try {
             PushFollow(FOLLOW_atom_in_expr4684);
             e1 = atom();
-            state.followingStackPointer--;
+            state._fsp--;
 
             exprVal = e1;
             while (true) 
@@ -524,7 +524,7 @@ public class BelverenReportingExpressionParser : Parser {
                     Match(input,MULSIGN,FOLLOW_MULSIGN_in_expr4696); 
                     PushFollow(FOLLOW_atom_in_expr4700);
                     e2 = atom();
-                    state.followingStackPointer--;
+                    state._fsp--;
 
                     e1 = exprVal = MultiplicationExpression.Create(e1, e2);
                 }
@@ -532,7 +532,7 @@ public class BelverenReportingExpressionParser : Parser {
                     Match(input,DIVSIGN,FOLLOW_DIVSIGN_in_expr4708); 
                     PushFollow(FOLLOW_atom_in_expr4712);
                     e2 = atom();
-                    state.followingStackPointer--;
+                    state._fsp--;
 
                     e1 = exprVal = DivisionExpression.Create(e1, e2);
                 }
@@ -573,7 +573,7 @@ public class BelverenReportingExpressionParser : Parser {
                     {
                     	PushFollow(FOLLOW_numeric_in_atom750);
                     	s = numeric();
-                    	state.followingStackPointer--;
+                    	state._fsp--;
 
                     	exprVal = this.ExpressionEngine.CreateNumericPrimitive(s);
                     }
@@ -582,7 +582,7 @@ public class BelverenReportingExpressionParser : Parser {
                     {
                     	PushFollow(FOLLOW_str_in_atom760);
                     	s = str();
-                    	state.followingStackPointer--;
+                    	state._fsp--;
 
                     	exprVal = this.ExpressionEngine.CreateStringPrimitive(s);
                     }
@@ -606,7 +606,7 @@ public class BelverenReportingExpressionParser : Parser {
 
                     	PushFollow(FOLLOW_expr1_in_atom795);
                     	e = expr1();
-                    	state.followingStackPointer--;
+                    	state._fsp--;
 
                     	parameters.Add(e); 
                     	while (input.LA(1) == COMMA) 
@@ -614,7 +614,7 @@ public class BelverenReportingExpressionParser : Parser {
                     	    Match(input,COMMA,FOLLOW_COMMA_in_atom804); 
                     	    PushFollow(FOLLOW_expr1_in_atom808);
                     	    e = expr1();
-                    	    state.followingStackPointer--;
+                    	    state._fsp--;
 
                     	    parameters.Add(e); 
                     	}
@@ -646,7 +646,7 @@ public class BelverenReportingExpressionParser : Parser {
                     	Match(input,LPAREN,FOLLOW_LPAREN_in_atom846); 
                     	PushFollow(FOLLOW_expr1_in_atom850);
                     	e = expr1();
-                    	state.followingStackPointer--;
+                    	state._fsp--;
 
                     	Match(input,RPAREN,FOLLOW_RPAREN_in_atom852); 
                     	exprVal = e; 
@@ -676,7 +676,7 @@ public class BelverenReportingExpressionParser : Parser {
         try {
             PushFollow(FOLLOW_expr1_in_fullExpr880);
             e = expr1();
-            state.followingStackPointer--;
+            state._fsp--;
 
             exprVal = e;
             Match(input,EOF,FOLLOW_EOF_in_fullExpr886); 
@@ -729,7 +729,7 @@ public class BelverenReportingExpressionParser : Parser {
     static readonly char[] DFA17_max = DFA.UnpackEncodedStringToUnsignedChars(DFA17_maxS);
     static readonly short[] DFA17_accept = DFA.UnpackEncodedString(DFA17_acceptS);
     static readonly short[] DFA17_special = DFA.UnpackEncodedString(DFA17_specialS);
-    static readonly short[][] DFA17_transition = DFA.UnpackEncodedStringArray(DFA17_transitionS);
+    static readonly short[][] DFA17_transition = System.Array.ConvertAll<string, short[]>(DFA17_transitionS, DFA.UnpackEncodedString);
 
     protected class DFA17 : DFA
     {

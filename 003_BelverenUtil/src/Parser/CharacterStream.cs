@@ -1,4 +1,3 @@
-using Belveren.Util.Parser.TokenTerms;
 
 namespace Belveren.Util.Parser
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.CompilerServices;
 using Belveren.Util.Parser.Validation;
-using Belveren.Util.Regex;
 using Belveren.Util.Validation;
 using Belveren.Util.DataStructures;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Belveren.Util.DataStructures;
-using Belveren.Util.Parser.TokenTerms;
 
 namespace Belveren.Util.Parser.LexerTerms
 {
