@@ -699,26 +699,26 @@ public class BelverenReportingExpressionParser : Antlr.Runtime.Parser {
     private const string DFA17_eotS =
         "\u000B\uFFFF";
     private const string DFA17_eofS =
-        "";
+        "\u0003\uFFFF\u0001\u0006\u0001\uFFFF\u0001\u0006\u0005\uFFFF";
     private const string DFA17_minS =
-        "";
+        "\u0001\u0004\u0002\uFFFF\u0001\u0004\u0001\uFFFF\u0001\u0004\u0001\uFFFF\u0002\u0004\u0002\uFFFF";
     private const string DFA17_maxS =
-        "";
+        "\u0001\u001B\u0002\uFFFF\u0001\u001A\u0001\uFFFF\u0001\u001A\u0001\uFFFF\u0002\u001B\u0002\uFFFF";
     private const string DFA17_acceptS =
-        "";
+        "\u0001\uFFFF\u0001\u0001\u0001\u0002\u0001\uFFFF\u0001\u0006\u0001\uFFFF\u0001\u0003\u0002\uFFFF\u0001\u0004\u0001\u0005";
     private const string DFA17_specialS =
         "\u000B\uFFFF}>";
 
     static readonly string[] DFA17_transitionS = {
+    	"\u0002\u0001\u0002\uFFFF\u0001\u0004\u0009\uFFFF\u0001\u0002\u0001\uFFFF\u0001\u0001\u0004\uFFFF\u0001\u0001\u0001\uFFFF\u0001\u0003",
     	"",
     	"",
+    	"\u0004\u0006\u0001\u0007\u0009\u0006\u0003\uFFFF\u0001\u0006\u0004\uFFFF\u0001\u0005",
     	"",
+    	"\u0004\u0006\u0001\u0007\u0009\u0006\u0003\uFFFF\u0001\u0006\u0004\uFFFF\u0001\u0005",
     	"",
-    	"",
-    	"",
-    	"",
-    	"",
-    	"",
+    	"\u0002\u0009\u0002\uFFFF\u0001\u0009\u0001\u000A\u0008\uFFFF\u0001\u0009\u0001\uFFFF\u0001\u0009\u0004\uFFFF\u0001\u0009\u0001\u0008\u0001\u0009",
+    	"\u0002\u0009\u0002\uFFFF\u0001\u0009\u0001\u000A\u0008\uFFFF\u0001\u0009\u0001\uFFFF\u0001\u0009\u0004\uFFFF\u0001\u0009\u0001\u0008\u0001\u0009",
     	"",
     	""
     };

@@ -252,9 +252,9 @@ namespace Belveren.Util.Expressions {
 		}
 		internal IExpression CreateNumericPrimitive( string numeric ) {
 			decimal value;
-			// Parsed with the current culture's number format, so decimal separators depend on the
-			// thread culture.
-			if( !Decimal.TryParse( numeric, out value ) ) {
+			// The lexer always reads '.' as the decimal point, so the literal is parsed with the
+			// invariant culture whatever the thread culture is.
+			if( !Decimal.TryParse( numeric, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out value ) ) {
 				var validationResult = new ValidationResult( new ExpressionPrimitiveOverflowFailure( numeric ) );
 				throw new ValidationException( validationResult );
 			}
