@@ -103,12 +103,11 @@ namespace Belveren.Util
 
          #region IEnumerator Members
          /// <summary>
-         /// The non-generic Current returns the unconverted source element, unlike the generic
-         /// Current.
+         /// The non-generic Current returns the converted element, like the generic Current.
          /// </summary>
          object IEnumerator.Current
          {
-            get { return enumerator.Current; }
+            get { return convertor( enumerator.Current ); }
          }
 
          bool IEnumerator.MoveNext()

@@ -48,6 +48,9 @@ namespace Belveren.Util.DataStructures
             // from 'to' to 'from' closes such a loop.
             if (this.HasCycle(to))
             {
+                // The edge is taken out again, so the graph stays acyclic.
+                from.Neighbors.RemoveAt(from.Neighbors.Count - 1);
+                from.Costs.RemoveAt(from.Costs.Count - 1);
                 throw new InvalidOperationException(String.Format("Creating an edge from '{0}' to '{1}' would create a cycle", 
                     from.Value, to.Value));
             }

@@ -12,14 +12,14 @@ namespace Belveren.Util.DataStructures
             : base(new List<Node<T>>(capacity)) { }
 		
 		/// <summary>
-		/// Compares with Equals on each stored value, so a null Value throws. Returns the first
-		/// match, or null if none matches.
+		/// Compares with the default equality comparer, so null values compare too. Returns the
+		/// first match, or null if none matches.
 		/// </summary>
 		public Node<T> FindByValue(T value)
         {
             // search the list for the value
             foreach (Node<T> node in Items)
-                if (node.Value.Equals(value))
+                if (System.Collections.Generic.EqualityComparer<T>.Default.Equals(node.Value, value))
                     return node;
 
             // if we reached here, we didn't find a matching node

@@ -21,8 +21,8 @@ namespace Belveren.Util.Parser
         }
 
         /// <summary>
-        /// A clone shares the text and starts at the same position, but its line and column
-        /// counters begin again at 1, 1. IsOriginal is false for it.
+        /// A clone shares the text and starts at the same position and line and column; IsOriginal
+        /// is false for it.
         /// </summary>
         private CharacterStream(string buffer, int position)
         {
@@ -35,7 +35,10 @@ namespace Belveren.Util.Parser
 
         public ILookaheadStream<char> Clone()
         {
-            return new CharacterStream(this.buffer, this.position);
+            CharacterStream clone = new CharacterStream(this.buffer, this.position);
+            clone.lineIndex = this.lineIndex;
+            clone.characterIndex = this.characterIndex;
+            return clone;
         }
 
         /// <summary>

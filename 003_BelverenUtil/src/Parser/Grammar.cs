@@ -81,10 +81,11 @@ namespace Belveren.Util.Parser
             ValidationResult validationResult = new ValidationResult();
             try
             {
-                Execute(stream);
-                // A match that stops before the end of the input is reported as unexpected input
-                // rather than success.
-                if (!stream.IsEOF)
+                // Input that matches nothing is reported as no match, and a match that stops
+                // before the end of the input as unexpected input.
+                if (Execute(stream) == null)
+                    validationResult.Add(new NoMatchFailure(stream.Context));
+                else if (!stream.IsEOF)
                     validationResult.Add(new UnexpectedInputFailure(stream.Context));
             }
             catch (ValidationException e)

@@ -10,7 +10,8 @@ namespace Belveren.Util.Validation {
             // Exception must be non-null here, or its ToString throws before the failure is built.
             Tokens["Exception"] = Exception.ToString();
             Tokens["ExceptionMessage"] = Exception.Message;
-            Tokens["ExceptionStack"] = Exception.StackTrace;
+            // An exception that was never thrown has no stack trace; it is shown as empty.
+            Tokens["ExceptionStack"] = Exception.StackTrace ?? string.Empty;
         }
 
         public T Exception { get { return exception; } }
