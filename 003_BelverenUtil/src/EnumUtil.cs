@@ -58,9 +58,10 @@ namespace Belveren.Util {
 				for( int pass = 0; pass < enumNames.Length; pass++ ) {
 					if( 0 == string.Compare( enumNames[pass], compareTo,
 						ignoreCase ? StringComparison.InvariantCultureIgnoreCase : StringComparison.InvariantCulture ) ) {
-						// Members are merged through ulong whatever the underlying type; Convert
-						// throws for negative values of signed enums.
-						finalValue |= Convert.ToUInt64( enumValues.GetValue( pass ) );
+						// Members are merged through ulong whatever the underlying type; a negative
+						// value of a signed enum keeps its bits.
+						object memberValue = enumValues.GetValue( pass );
+						finalValue |= memberValue is ulong ? (ulong)memberValue : unchecked( (ulong)Convert.ToInt64( memberValue ) );
 						ok = true;
 						break;
 					}

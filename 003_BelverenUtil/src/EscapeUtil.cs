@@ -69,7 +69,7 @@ namespace Belveren.Util
         {
             //WARNING: there is a mistake the serva is not encording '=' sign there for we can not Decode '=' sign using Httputility.
             //we can not use HttputilityHt.as it doesnot handle  '=' sign but it can handle other Htmlattributes.
-            return s.Replace("&quot;", "\"").Replace("&lt;", "<").Replace("&amp;", "&");
+            return s.Replace("&quot;", "\"").Replace("&lt;", "<").Replace("&#39;", "'").Replace("&amp;", "&");
         }
 
         public static string HtmlAttributeEncode(string s)

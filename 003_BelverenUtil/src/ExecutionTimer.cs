@@ -105,11 +105,18 @@ namespace Belveren.Util
             }
         }
 
-        [DllImport("kernel32.dll")]
-        static extern bool QueryPerformanceCounter(ref long performanceCount);
+        // Stopwatch reads the same high-resolution counter on every platform, in the same units.
+        static bool QueryPerformanceCounter(ref long performanceCount)
+        {
+            performanceCount = System.Diagnostics.Stopwatch.GetTimestamp();
+            return true;
+        }
 
-        [DllImport("kernel32.dll")]
-        static extern bool QueryPerformanceFrequency(ref long frequency);
+        static bool QueryPerformanceFrequency(ref long frequency)
+        {
+            frequency = System.Diagnostics.Stopwatch.Frequency;
+            return true;
+        }
 
         /// <summary>
         /// Starts this timer.

@@ -88,13 +88,13 @@ namespace Belveren.Util
 
                 // Convert the relative directoryName to a full path with 
                 // all "/../" and "/./" removed.
-                directoryName = Path.GetFullPath(directoryName).ToLower();
+                directoryName = Path.GetFullPath(directoryName);
 
-                // Paths are normalised and lower-cased first, so entries that differ only in case,
-                // separators or ".." are scanned only once.
-                if (directoryNames.Contains(directoryName))
+                // Paths are normalised and compared lower-cased, so entries that differ only in
+                // case, separators or ".." are scanned only once; the scan keeps the real case.
+                if (directoryNames.Contains(directoryName.ToLower()))
                     continue;
-                directoryNames.Add(directoryName);
+                directoryNames.Add(directoryName.ToLower());
                 // Missing directories are skipped silently.
                 if (Directory.Exists(directoryName))
                 {

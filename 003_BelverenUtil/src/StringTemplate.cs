@@ -15,9 +15,11 @@ namespace Belveren.Util
 		{
 			StringBuilder sb = new StringBuilder();
 			string[] splits = text.Split('{');
-			foreach(string split in splits)
+			for(int i = 0; i < splits.Length; i++)
 			{
-				int end = split.IndexOf('}');
+				string split = splits[i];
+				// The text before the first "{" holds no key, so a "}" in it is copied as is.
+				int end = i == 0 ? -1 : split.IndexOf('}');
 				// Text with no closing brace after "{" is copied as is, the brace dropped.
 				if(end>=0) {
 					string innerText = split.Substring(0, end);

@@ -550,9 +550,10 @@ namespace Belveren.Util
         {
             get
             {
-                // These cast the inner dictionary, whose values are pairs, to the outer value
-                // type.
-                return ((IDictionary<TKey, TValue>)dictionary).Keys;
+                // The inner dictionary offers no Keys or Values, so both are read from its
+                // entries, whose values are pairs.
+                return new List<TKey>(EnumeratorUtil.CreateEnumerableAdaptor<KeyValuePair<TKey, Pair<TValue, DateTime>>, TKey>(
+                    dictionary, delegate(KeyValuePair<TKey, Pair<TValue, DateTime>> entry) { return entry.Key; }));
             }
         }
 		#endregion
@@ -565,7 +566,8 @@ namespace Belveren.Util
         {
             get
             {
-                return ((IDictionary<TKey, TValue>)dictionary).Values;
+                return new List<TValue>(EnumeratorUtil.CreateEnumerableAdaptor<KeyValuePair<TKey, Pair<TValue, DateTime>>, TValue>(
+                    dictionary, delegate(KeyValuePair<TKey, Pair<TValue, DateTime>> entry) { return entry.Value.First; }));
             }
         }
 		#endregion

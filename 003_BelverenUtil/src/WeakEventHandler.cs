@@ -7,10 +7,10 @@ namespace Belveren.Util {
 	/// </summary>
 	public static class WeakEventHandler {
 		// directed cache between the method info of the actual method that is executed by the event handler and the 
-		// constructor needed to create the handler wrapper for that, indexed by the method
+		// constructor needed to create the handler wrapper for that, indexed by the method and the event args type
 		// this is used to avoid the expensive cost of looking up the constructor everytime the client
 		// decides to register a new handler on an event
-		private static ThreadSafeDictionary<MethodInfo, ConstructorInfo> wrapperConstructorCache = new ThreadSafeDictionary<MethodInfo, ConstructorInfo>();
+		private static ThreadSafeDictionary<System.Collections.Generic.KeyValuePair<MethodInfo, Type>, ConstructorInfo> wrapperConstructorCache = new ThreadSafeDictionary<System.Collections.Generic.KeyValuePair<MethodInfo, Type>, ConstructorInfo>();
 
 		/// <summary>
 		/// A callback delegate to unsubscribe from the event once the receiver has been collected.
@@ -73,15 +73,16 @@ namespace Belveren.Util {
 		private static ConstructorInfo GetWrapperConstructorForMethod<E>(MethodInfo method) where E : EventArgs {
 			// check if the cache has the constructor in place
 			ConstructorInfo constructor;
+			System.Collections.Generic.KeyValuePair<MethodInfo, Type> key = new System.Collections.Generic.KeyValuePair<MethodInfo, Type>(method, typeof(E));
 
 			// try to get the constructor from the cache. If it is not present there, create the wrapper
 			// type and grab the constructor from the wrapper type, then cache it for later use
-			if (wrapperConstructorCache.TryGetValue(method, out constructor)) {
+			if (wrapperConstructorCache.TryGetValue(key, out constructor)) {
 				return constructor;
 			} else {
 				Type wrapperType = typeof(Wrapper<,>).MakeGenericType(new Type[] { method.DeclaringType, typeof(E) });
 				constructor = wrapperType.GetConstructor(new Type[] { typeof(EventHandler<E>), typeof(UnsubscribeCallback<E>) });
-				wrapperConstructorCache[method] = constructor;
+				wrapperConstructorCache[key] = constructor;
 				return constructor;
 			}
 		}
