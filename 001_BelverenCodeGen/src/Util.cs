@@ -281,17 +281,28 @@ namespace Belveren.CodeGen
         {
             try
             {
-                return Activator.CreateInstance(modelType, new object[] { type, attributes });
-            }
-            catch (MissingMemberException) { }
+                try
+                {
+                    return Activator.CreateInstance(modelType, new object[] { type, attributes });
+                }
+                catch (MissingMemberException) { }
 
-            try
-            {
-                return Activator.CreateInstance(modelType, new object[] { type });
+                try
+                {
+                    return Activator.CreateInstance(modelType, new object[] { type });
+                }
+                catch (MissingMemberException)
+                {
+                    throw new Exception("Code model '" + modelType + "' doesn't have a constructor which matches the signature (IPartiallyDeclaredType) or (IPartiallyDeclaredType, Attribute[])");
+                }
             }
-            catch (MissingMemberException)
+            catch (TargetInvocationException e)
             {
-                throw new Exception("Code model '" + modelType + "' doesn't have a constructor which matches the signature (IPartiallyDeclaredType) or (IPartiallyDeclaredType, Attribute[])");
+                // A GeneratorException from the model's constructor is passed on as itself, so
+                // it is reported with its number.
+                if (e.InnerException is GeneratorException)
+                    throw e.InnerException;
+                throw;
             }
         }
 

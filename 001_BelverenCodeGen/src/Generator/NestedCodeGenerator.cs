@@ -31,8 +31,8 @@ namespace Belveren.CodeGen.Generator
 			get { return this.parentGenerator; }
 			set 
 			{
-				// Compares the current parent, not the new value, with this instance.
-				if (this.parentGenerator == this)
+				// A generator cannot be its own parent.
+				if (value == this)
 					throw new InvalidOperationException();
 
 				this.parentGenerator = value; 

@@ -43,9 +43,8 @@ namespace Belveren.CodeGen.Model
         {
             get 
             {
-                // Null is used only for constructors; a void method keeps typeof(void) and is
-                // still wrapped.
-                if (returnType == null)
+                // Null stands for constructors and void methods alike.
+                if (returnType == null || returnType == typeof(void))
                     return null;
 
                 return PartiallyDeclaredTypeFactory.CreateType(returnType);

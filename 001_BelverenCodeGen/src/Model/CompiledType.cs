@@ -252,9 +252,8 @@ namespace Belveren.CodeGen.Model
                 methods.Add(new CompiledMethod(ci, type.Name));
             }
 
-            // Static and instance methods are always both included; access chooses public,
-            // non-public or both.
-            BindingFlags flags = BindingFlags.Static | BindingFlags.Instance;
+            // Only instance methods are included; access chooses public, non-public or both.
+            BindingFlags flags = BindingFlags.Instance;
 
             if((access & Access.Public) != 0)
                 flags = flags | BindingFlags.Public;
@@ -266,7 +265,9 @@ namespace Belveren.CodeGen.Model
 
             foreach(MethodInfo mi in methodInfos)
             {
-                methods.Add(new CompiledMethod(mi));
+                // Property and event accessors belong to their property or event.
+                if (!mi.IsSpecialName)
+                    methods.Add(new CompiledMethod(mi));
             }
 
             return methods.ToArray();

@@ -129,6 +129,10 @@ namespace Belveren.CodeGen.Model
             {
                 throw new GeneratorException(GeneratorError.UnexpectedType, fullyQualifiedName);
             }
+            catch (GeneratorException)
+            {
+                throw;
+            }
             catch (Exception ex)
             {
                 throw new GeneratorException(GeneratorError.UnknownError, "while trying to find type '" + fullyQualifiedName + "'. Details <<" + ex.ToString() + ">>");

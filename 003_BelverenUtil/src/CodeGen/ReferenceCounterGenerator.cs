@@ -22,7 +22,7 @@ namespace Belveren.Util.CodeGen
 			type.Members.Add(GeneratePrivateCopyConstructor());
 			type.Members.Add(GenerateNewReferenceMethod());
 
-			// Fields and properties both become overriding properties; a field always gets both a
+			// Fields and properties both become forwarding properties; a field always gets both a
 			// getter and a setter.
 			foreach (IPartiallyDeclaredMember member in model.ExposedFields)
 			{
@@ -77,7 +77,7 @@ namespace Belveren.Util.CodeGen
 		{
 			CodeMemberMethod method = new CodeMemberMethod();
 			method.Name = "NewReference";
-			method.Attributes = MemberAttributes.Public | MemberAttributes.Override;
+			method.Attributes = MemberAttributes.Public | MemberAttributes.Final;
 			method.ReturnType = model.CreateTypeReference();
 			method.Statements.Add(new CodeMethodReturnStatement(
 				new CodeObjectCreateExpression(
@@ -100,7 +100,7 @@ namespace Belveren.Util.CodeGen
 		CodeMemberProperty GenerateProperty(IPartiallyDeclaredMember member)
 		{
 			CodeMemberProperty property = new CodeMemberProperty();
-			property.Attributes = MemberAttributes.Public | MemberAttributes.Override;
+			property.Attributes = MemberAttributes.Public | MemberAttributes.Final;
 			property.Name = member.Name;
 			property.Type = member.Type.CreateTypeReference();
 
@@ -135,7 +135,7 @@ namespace Belveren.Util.CodeGen
 		CodeMemberMethod GenerateMethod(IPartiallyDeclaredMethod method)
 		{
 			CodeMemberMethod generatedMethod = new CodeMemberMethod();
-			generatedMethod.Attributes = MemberAttributes.Public | MemberAttributes.Override;
+			generatedMethod.Attributes = MemberAttributes.Public | MemberAttributes.Final;
 			// A null ReturnType marks a void method. The call then becomes a bare statement,
 			// because a return statement would not compile.
 			generatedMethod.ReturnType = 
