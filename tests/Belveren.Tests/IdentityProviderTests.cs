@@ -113,6 +113,9 @@ namespace Belveren.Tests
             assertion.PreserveWhitespace = true;
             assertion.LoadXml(Encoding.UTF8.GetString(Convert.FromBase64String(Field(html, "SAMLResponse"))));
             Assert.Equal("alice", VerifiedUser(assertion));
+            XmlElement conditions = (XmlElement)assertion.GetElementsByTagName("Conditions", SAML.AssertionNamespace)[0];
+            Assert.Equal(TimeSpan.FromSeconds(30 + 60), XmlConvert.ToDateTime(conditions.GetAttribute("NotOnOrAfter"), XmlDateTimeSerializationMode.Utc)
+                - XmlConvert.ToDateTime(conditions.GetAttribute("NotBefore"), XmlDateTimeSerializationMode.Utc));
             Assert.Equal("default", Field(Read(Send(Site + "Default.aspx", "alice", null)), "Target"));
         }
 

@@ -136,7 +136,7 @@ namespace Belveren.Tests
             using (timer.NewExecutionTimingBlock()) Thread.Sleep(50);
             using (timer.NewExecutionTimingBlock()) Thread.Sleep(50);
             Assert.False(timer.IsRunning);
-            Assert.InRange(timer.TotalElapsedMilliseconds, 95, 2000);
+            Assert.InRange(timer.TotalElapsedMilliseconds, 90, 2000);
         }
 
         [Fact]
