@@ -9,6 +9,19 @@ namespace Belveren.Tests
 {
     public class ExpressionTests
     {
+        private class BonusProvider : IReferenceProvider
+        {
+            public IExpression GetValue(string tokenName)
+            {
+                return tokenName == "Bonus" ? new PrimitiveNumericExpression(100m) : null;
+            }
+
+            public IFunction GetFunction(string tokenName)
+            {
+                return null;
+            }
+        }
+
         private static IExpression Parse(ExpressionEngine engine, string text)
         {
             IExpression expr;
@@ -64,9 +77,7 @@ namespace Belveren.Tests
             ExpressionEngine engine = ExpressionEngine.CreateDefaultExpressionEngine();
             engine.RegisterVariable("Qty", ExpressionType.Numeric);
             engine.SetConstant("Rate", 3m);
-            DefaultReferenceProvider extra = new DefaultReferenceProvider();
-            extra.SetConstant("Bonus", 100m);
-            engine.ReferenceProviders.Add(extra);
+            engine.ReferenceProviders.Add(new BonusProvider());
             IExpression expr = Parse(engine, "Qty*2 + Rate + Bonus");
             IExpression[] values = { new PrimitiveNumericExpression(7m) };
             Assert.Equal(117m, expr.Evaluate(values));
