@@ -63,12 +63,12 @@ namespace Belveren.Util.Expressions
         /// </summary>
         private abstract class StringMethodExpression : AbstractFunctionExpression, IStringExpression
         {
-            private string methodName;
+            private System.Reflection.MethodInfo method;
 
             protected StringMethodExpression(string func, string methodName)
                 : base(func)
             {
-                this.methodName = methodName;
+                this.method = typeof(String).GetMethod(methodName, Type.EmptyTypes);
             }
 
             public override ExpressionType ExpressionType
@@ -82,21 +82,13 @@ namespace Belveren.Util.Expressions
             public String EvaluateString(IExpression[] runtimeVariables)
             {
                 String v = ((IStringExpression)this.args[0]).EvaluateString(runtimeVariables);
-                return (String)Method.Invoke(v, null);
+                return (String)method.Invoke(v, null);
             }
 
             public void GenerateStringIL(ILGenerator gen)
             {
                 ((IStringExpression)this.args[0]).GenerateStringIL(gen);
-                gen.Emit(OpCodes.Callvirt, Method);
-            }
-
-            private System.Reflection.MethodInfo Method
-            {
-                get
-                {
-                    return typeof(String).GetMethod(methodName, Type.EmptyTypes);
-                }
+                gen.Emit(OpCodes.Callvirt, method);
             }
 
             /// <summary>
