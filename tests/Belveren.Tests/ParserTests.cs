@@ -71,7 +71,9 @@ namespace Belveren.Tests
         public void ReportsInputThatMatchesNothing(string text)
         {
             Tokenizer num;
-            Assert.Equal("NoMatchFailure", SingleFailure(Sum(out num), text).GetType().Name);
+            IValidationFailure failure = SingleFailure(Sum(out num), text);
+            Assert.Equal("NoMatchFailure", failure.GetType().Name);
+            Assert.Equal("No rules matched: Line:1 Char:1", failure.GetMessage(null).ToString());
         }
 
         [Fact]
@@ -80,7 +82,9 @@ namespace Belveren.Tests
             Tokenizer digits = new Tokenizer("digits", +Lexer.Numeric);
             Tokenizer digit = new Tokenizer("digit", Lexer.Numeric);
             Grammar grammar = new Grammar("either", digits | digit);
-            Assert.Equal("AmbiguousGrammarFailure`2", SingleFailure(grammar, "1").GetType().Name);
+            IValidationFailure failure = SingleFailure(grammar, "1");
+            Assert.Equal("AmbiguousGrammarFailure`2", failure.GetType().Name);
+            Assert.StartsWith("Ambiguous input at Line:1 Char:1 ", failure.GetMessage(null).ToString());
         }
 
         [Fact]

@@ -104,10 +104,13 @@ namespace Belveren.Tests
             IDictionary<string, int> dictionary = cache;
             Assert.Equal(new[] { "kept", "old" }, dictionary.Keys.OrderBy(k => k));
             Assert.Equal(new[] { 1, 2 }, dictionary.Values.OrderBy(v => v));
-            Thread.Sleep(1200);
-            Assert.True(cache.Touch("kept"));
             Assert.False(cache.Touch("missing"));
-            Assert.True(expired.WaitOne(5000));
+            // "kept" is touched until the sweep fires, however late its tick comes.
+            for (int i = 0; !expired.WaitOne(100); i++)
+            {
+                Assert.True(i < 300);
+                Assert.True(cache.Touch("kept"));
+            }
             Assert.Equal(new[] { "old" }, expiredKeys);
             Assert.True(cache.ContainsKey("kept"));
         }

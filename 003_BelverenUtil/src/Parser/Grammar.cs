@@ -79,12 +79,13 @@ namespace Belveren.Util.Parser
             ILookaheadStream<Token> stream = new GenericStream<char, Token>(charStream, BuildTokenizer(tokenizers));
 
             ValidationResult validationResult = new ValidationResult();
+            ParseContext start = stream.Context;
             try
             {
-                // Input that matches nothing is reported as no match, and a match that stops
-                // before the end of the input as unexpected input.
+                // Input that matches nothing is reported as no match where that input begins, and
+                // a match that stops before the end of the input as unexpected input.
                 if (Execute(stream) == null)
-                    validationResult.Add(new NoMatchFailure(stream.Context));
+                    validationResult.Add(new NoMatchFailure(start));
                 else if (!stream.IsEOF)
                     validationResult.Add(new UnexpectedInputFailure(stream.Context));
             }
@@ -198,7 +199,7 @@ namespace Belveren.Util.Parser
                         if (result != null)
                         {
                             //ambiguity detected
-                            ValidationResult validationResult = new ValidationResult(new AmbiguousGrammarFailure<char, Token>(tokenizer.Lexer, originalTokenizer.Lexer, stream.Context));
+                            ValidationResult validationResult = new ValidationResult(new AmbiguousGrammarFailure<char, Token>(tokenizer.Lexer, originalTokenizer.Lexer, input.Context));
                             throw new ValidationException(validationResult);
                         }
                         result = subResult;
