@@ -37,6 +37,17 @@ namespace Org.Mentalis.Security.Certificates
 	{
 		public static byte[] Create(RSACryptoServiceProvider provider, string subject, CertificateSettings settings)
 		{
+			// Mono writes a key number that begins with a zero byte into a PFX in a form its own
+			// reader then rejects, so such a key is replaced before the certificate is made.
+			RSAParameters parameters = provider.ExportParameters(true);
+			while (Array.Exists(new byte[][] { parameters.D, parameters.P, parameters.Q, parameters.DP, parameters.DQ, parameters.InverseQ }, number => number[0] == 0))
+			{
+				using (RSACryptoServiceProvider other = new RSACryptoServiceProvider(provider.KeySize))
+				{
+					parameters = other.ExportParameters(true);
+				}
+				provider.ImportParameters(parameters);
+			}
 			AsymmetricCipherKeyPair keys = DotNetUtilities.GetRsaKeyPair(provider);
 			SecureRandom random = new SecureRandom();
 			X509Name name = new X509Name(subject);
