@@ -49,7 +49,8 @@ namespace Belveren.Security.CertificateGenerator
                 // 2055-01-01.
                 settings.EndDate = settings.StartDate.AddYears(25);
 
-                RSACryptoServiceProvider provider = new RSACryptoServiceProvider();
+                // A 2048-bit key, since the default of 1024 bits is too weak to last 25 years.
+                RSACryptoServiceProvider provider = new RSACryptoServiceProvider(2048);
                 X509Certificate2 certificate = new X509Certificate2(X509CertificateGenerator.Create(provider, "CN=Belveren Inc.", settings));
 
                 // The PFX export holds the private key under the given password, while the CER

@@ -44,6 +44,7 @@ namespace Belveren.Tests
             Assert.True(pfx.HasPrivateKey);
             Assert.Equal("CN=Belveren Inc.", pfx.Subject);
             Assert.Equal(pfx.NotBefore.AddYears(25), pfx.NotAfter);
+            Assert.Equal(2048, pfx.PublicKey.Key.KeySize);
             X509Certificate2 cer = new X509Certificate2(Path.Combine(folder, "public.cer"));
             Assert.False(cer.HasPrivateKey);
             Assert.Equal(pfx.Thumbprint, cer.Thumbprint);
