@@ -33,6 +33,7 @@ namespace Belveren.CodeGen
         /// call overwrites it.
         /// </summary>
         private static ProjectItem currentProjectItem;
+        private static ResolveEventHandler typeResolver;
         internal static ProjectItem CurrentProjectItem
         {
             get { return currentProjectItem; }
@@ -64,9 +65,10 @@ namespace Belveren.CodeGen
 			Dictionary<string, Assembly> assemblyMap = new Dictionary<string, Assembly>();
 			Dictionary<string, Assembly> typeMap = new Dictionary<string, Assembly>();
 
-			// A new handler is added on every Execute call and never removed, so handlers from
-			// earlier runs stay on the domain.
-			AppDomain.CurrentDomain.TypeResolve += delegate(Object sender, ResolveEventArgs args)
+			// The previous call's handler is taken off the domain first, so only this call's
+			// handler, with its maps, stays there.
+			AppDomain.CurrentDomain.TypeResolve -= typeResolver;
+			typeResolver = delegate(Object sender, ResolveEventArgs args)
 			{
 				// An empty map means nothing has loaded yet; the project references load first, so
 				// they win over this assembly's own references with the same simple name.
@@ -100,7 +102,7 @@ namespace Belveren.CodeGen
 					}
 				}
 
-				// When several assemblies define the name, Add throws on the second match.
+				// When several assemblies define the name, the first one found is used.
 				if (!typeMap.ContainsKey(args.Name))
 				{
 					foreach (Assembly assembly in assemblyMap.Values)
@@ -108,6 +110,7 @@ namespace Belveren.CodeGen
 						if (assembly.GetType(args.Name) != null)
 						{
 							typeMap.Add(args.Name, assembly);
+							break;
 						}
 					}
 				}
@@ -120,6 +123,7 @@ namespace Belveren.CodeGen
 
 				return a;
 			};
+			AppDomain.CurrentDomain.TypeResolve += typeResolver;
 
 			PartiallyDeclaredTypeFactory.ProjectItem = file;
 

@@ -130,6 +130,31 @@ namespace Belveren.Tests
         }
 
         [Fact]
+        public void GeneratesBesideFlagAttributesAndExpressionBodiedMembers()
+        {
+            string file, printed;
+            Assert.Equal(0, Generate(
+                "using Belveren.Util;\nnamespace App {\n" +
+                "[System.AttributeUsage(System.AttributeTargets.Class | System.AttributeTargets.Struct)] public class MarkAttribute : System.Attribute { }\n" +
+                "public class Inner { public int Size => 1; public void Dispose() { } }\n" +
+                "[ReferenceCounter(typeof(Inner))] public partial class Outer { } }\n", out file, out printed));
+            Assert.Contains("Size", File.ReadAllText(Path.ChangeExtension(file, ".CodeGen.cs")));
+        }
+
+        [Fact]
+        public void DesignedTypeReadsEscapedStringsAndGenericInterfaces()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".cs");
+            File.WriteAllText(file, "namespace Designed { [System.Obsolete(\"C:\\\\temp\\tnow\")] [System.Diagnostics.DebuggerDisplay(@\"say \"\"hi\"\"\")] " +
+                "public class Marked : System.IEquatable<Marked> { public bool Equals(Marked other) { return true; } } }");
+            Assert.Equal(0, VisualStudioStandIn.Program.Main(new[] { file, Bin("Belveren.CodeGen.dll") }));
+            IPartiallyDeclaredType marked = PartiallyDeclaredTypeFactory.CreateType("Designed.Marked");
+            Assert.Equal("C:\\temp\tnow", marked.GetAttribute<ObsoleteAttribute>().Message);
+            Assert.Equal("say \"hi\"", marked.GetAttribute<DebuggerDisplayAttribute>().Value);
+            Assert.True(marked.Implements(typeof(IEquatable<>)));
+        }
+
+        [Fact]
         public void CompiledTypeGivesTheSameWrapper()
         {
             string file, printed;
@@ -157,11 +182,14 @@ namespace Belveren.Tests
         }
 
         [Fact]
-        public void NestedGeneratorCannotBeItsOwnParent()
+        public void NestedGeneratorSitsInItsParentUnderTheModelName()
         {
             NestedProbe nested = new NestedProbe(), parent = new NestedProbe();
+            parent.AttachModel(PartiallyDeclaredTypeFactory.CreateType(typeof(SharedConnection)));
+            nested.AttachModel(PartiallyDeclaredTypeFactory.CreateType(typeof(Connection)));
             nested.ParentGenerator = parent;
             Assert.Same(parent, nested.ParentGenerator);
+            Assert.Equal("Belveren.Tests.SharedConnection+Connection", nested.CreateTypeReference().BaseType);
             Assert.Throws<InvalidOperationException>(() => nested.ParentGenerator = nested);
         }
     }

@@ -63,9 +63,8 @@ namespace Belveren.CodeGen.Generator
 			if (nestedGenerator == null)
 				throw new InvalidOperationException();
 
-			// Uses the nested name field directly, so an empty one is not replaced by the model
-			// name here.
-			return Util.GetNestedTypeReference(nestedGenerator.CreateTypeReference(), this.nestedTypeName);
+			// TypeName falls back to the model name when no nested name is set.
+			return Util.GetNestedTypeReference(nestedGenerator.CreateTypeReference(), this.TypeName);
 		}
 	}
 }

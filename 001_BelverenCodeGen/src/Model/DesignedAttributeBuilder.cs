@@ -42,13 +42,14 @@ namespace Belveren.CodeGen.Model
             expression = expression.Trim();
             if (expression.StartsWith("\"") && expression.EndsWith("\""))
             {
-                return expression.Substring(1, expression.Length - 2);
+                // Escape sequences such as \\ or \n are read the way the C# compiler reads them.
+                return expression.Contains("\\") ? EvaluateExpression(expression) : expression.Substring(1, expression.Length - 2);
             }
             else if (expression.StartsWith("@"))
             {
                 // A verbatim string such as @"a\b" drops the leading @ and the two quotes, giving
-                // a\b.
-                return expression.Substring(2, expression.Length - 3);
+                // a\b; its only escape, a doubled quote, stands for one quote.
+                return expression.Substring(2, expression.Length - 3).Replace("\"\"", "\"");
             }
             else if (expression.StartsWith("typeof"))
             {
@@ -75,8 +76,22 @@ namespace Belveren.CodeGen.Model
             {
                 return true;
             }
-            else if (expression.LastIndexOf('.') != -1)
+            else if (expression.Contains("|") && (Char.IsLetter(expression[0]) || expression[0] == '_'))
             {
+                // Enum members combined with |, such as AttributeTargets.Class | AttributeTargets.Struct,
+                // are read one by one and their values combined.
+                object member = null;
+                long value = 0;
+                foreach (string part in expression.Split('|'))
+                {
+                    member = ConvertExpressionToObject(element, parentNamespace, part);
+                    value |= Convert.ToInt64(member);
+                }
+                return Enum.ToObject(member.GetType(), value);
+            }
+            else if (expression.LastIndexOf('.') != -1 && (Char.IsLetter(expression[0]) || expression[0] == '_'))
+            {
+                // Type.Field; a number such as 1.5 starts with a digit and is evaluated below.
                 string typeName = expression.Substring(0, expression.LastIndexOf('.'));
                 string fieldName = expression.Substring(expression.LastIndexOf('.') + 1);
 
@@ -99,7 +114,7 @@ namespace Belveren.CodeGen.Model
             }
             else
             {
-                // Anything left, for example 3 or 1 + 2, is compiled as C# in memory and run to
+                // Anything left, for example 3, 1.5 or 1 + 2, is compiled as C# in memory and run to
                 // get the value.
                 return EvaluateExpression(expression);
             }

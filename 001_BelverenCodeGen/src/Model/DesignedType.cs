@@ -251,9 +251,9 @@ namespace Belveren.CodeGen.Model
 		private static bool IsPropertyStatic(CodeProperty prop)
 		{
       string fullText = prop.StartPoint.CreateEditPoint().GetText(prop.EndPoint);
-      // Needs a brace in the text; an expression-bodied property without one makes IndexOf return
-      // -1 and Substring throw.
-      return fullText.Substring(0,fullText.IndexOf('{')).Contains(" static ");
+      // An expression-bodied property has no brace; its declaration ends at the arrow.
+      int end = fullText.IndexOf('{');
+      return fullText.Substring(0, end != -1 ? end : fullText.IndexOf("=>")).Contains(" static ");
 		}
 
 		public IPartiallyDeclaredProperty[] GetProperties(Access access, InstanceOrStatic instanceOrStatic)
@@ -413,7 +413,9 @@ namespace Belveren.CodeGen.Model
 					{
 						if (implemented.IsGeneric && implementationType.IsGenericType)
 						{
-							if (implemented.get_IsDerivedFrom(implementationType.GetGenericTypeDefinition().FullName))
+							// The code model names IList<int> where reflection names IList`1, so the
+							// names are compared up to those marks.
+							if (implemented.FullName.Substring(0, implemented.FullName.IndexOf('<')) == implementationType.FullName.Substring(0, implementationType.FullName.IndexOf('`')))
 							{
 								retResult = true;
 							}

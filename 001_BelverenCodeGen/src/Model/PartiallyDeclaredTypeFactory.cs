@@ -64,12 +64,12 @@ namespace Belveren.CodeGen.Model
         {
             try
             {
-                // Splits "A.B.C" into namespace "A.B" and name "C"; a name with no dot gives index
-                // -1, so the name is the whole string and Substring(0, -1) throws, ending up as an
-                // unknown error.
+                // Splits "A.B.C" into namespace "A.B" and name "C"; a name with no dot is in the
+                // global namespace, which has no namespace element, so the project's code model
+                // finds it.
                 int namespaceLength = fullyQualifiedName.LastIndexOf(".");
                 string name = fullyQualifiedName.Substring(namespaceLength + 1);
-                string namesapce = fullyQualifiedName.Substring(0, namespaceLength);
+                string namesapce = fullyQualifiedName.Substring(0, Math.Max(namespaceLength, 0));
 
                 EnvDTE.CodeType pdType = null;
 
