@@ -257,8 +257,8 @@ namespace Belveren.Util
          // unchanged.
          if (d.IsPast) return d;
          if (d.IsFuture) return d;
-         // A default Date casts to DateTime.MinValue, so it is not treated as today here;
-         // subtracting from MinValue throws ArgumentOutOfRangeException.
+         // A default Date is today here too, rather than the DateTime.MinValue it casts to.
+         d.EnsureInitialized();
          return new Date( (DateTime)d + t );
       }
 
@@ -269,6 +269,7 @@ namespace Belveren.Util
       {
          if (d.IsPast) return d;
          if (d.IsFuture) return d;
+         d.EnsureInitialized();
          return new Date( (DateTime)d - t );
       }
 
@@ -539,8 +540,8 @@ namespace Belveren.Util
       /// </summary>
       public Date AddDays( double value )
       {
-         // Past and Future are not special-cased, so their placeholder date is shifted and the
-         // result is an ordinary date.
+         // Past and Future absorb arithmetic, as the operators do.
+         if (IsPast || IsFuture) return this;
          EnsureInitialized();
          return new Date( date.AddDays( value ) );
       }
@@ -550,6 +551,7 @@ namespace Belveren.Util
       /// </summary>
       public Date AddMonths( int months )
       {
+         if (IsPast || IsFuture) return this;
          EnsureInitialized();
          return new Date( date.AddMonths( months ) );
       }
@@ -559,6 +561,7 @@ namespace Belveren.Util
       /// </summary>
       public Date AddYears( int value )
       {
+         if (IsPast || IsFuture) return this;
          EnsureInitialized();
          return new Date( date.AddYears( value ) );
       }

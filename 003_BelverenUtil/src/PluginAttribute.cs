@@ -19,8 +19,7 @@ namespace Belveren.Util {
 		/// </summary>
 		private static TimeSpan initializationTime;
 		/// <summary>
-		/// Initialization time minus the summed plugin initializer times, so it can be negative or
-		/// skewed if pluginTimes holds entries from earlier runs.
+		/// Initialization time minus the summed plugin initializer times of that run.
 		/// </summary>
 		private static TimeSpan scanTime;
 
@@ -40,6 +39,10 @@ namespace Belveren.Util {
 				currentState = State.Initializing;
 
 				initializationException = null;
+				// Times of an earlier, failed run are dropped, so the scan time counts this run only.
+				lock( pluginTimes ) {
+					pluginTimes.Clear();
+				}
 
 				ExecutionTimer timer = new ExecutionTimer();
 				timer.Start();

@@ -38,18 +38,19 @@ namespace Belveren.Util {
 			while (byteCount > 0) {
 				bytesToRead = Math.Min(byteCount, buffer.Length);
 
-				// Read may legally return fewer bytes than requested before end of stream. Here
-				// any short read is treated as a failure.
+				// Read may legally return fewer bytes than requested before end of stream, so the
+				// loop goes on with the rest.
 				bytesRead = source.Read(buffer, 0, bytesToRead);
 
-				// A partial read aborts the copy. Chunks already written stay in the destination.
-				if (bytesRead != bytesToRead) {
+				// Only the end of the source aborts the copy. Chunks already written stay in the
+				// destination.
+				if (bytesRead == 0) {
 					throw new IOException("Could not read requested number of bytes from source stream");
 				}
 
-				destination.Write(buffer, 0, bytesToRead);
+				destination.Write(buffer, 0, bytesRead);
 				// A byteCount of 0 writes nothing and returns without reading.
-				byteCount -= bytesToRead;
+				byteCount -= bytesRead;
 			}
 		}
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Threading;
 
 namespace Belveren.Util
 {
@@ -19,24 +20,29 @@ namespace Belveren.Util
 
         /// <summary>
         /// Value type returned boxed as IDisposable; disposing releases the single slot taken in
-        /// the constructor.
+        /// the constructor. Only a thread's outermost read block takes a slot: a nested read
+        /// waiting for one would wait forever on a writer that waits for this thread's slot.
         /// </summary>
         private struct ReadBlock : IDisposable
         {
             private LightWeightSemaphore sync;
+            private ThreadLocal<int> depth;
 
-            public ReadBlock(LightWeightSemaphore sync)
+            public ReadBlock(LightWeightSemaphore sync, ThreadLocal<int> depth)
             {
-                // Acquire happens before the field is set, so if Acquire throws nothing is stored
-                // and no release follows.
-                sync.Acquire();
+                // Acquire happens before the fields are set, so if Acquire throws nothing is
+                // stored and no release follows.
+                if (depth.Value == 0)
+                    sync.Acquire();
+                depth.Value++;
                 this.sync = sync;
+                this.depth = depth;
             }
 
             void IDisposable.Dispose()
             {
                 // A default-constructed ReadBlock has no semaphore, and disposing it does nothing.
-                if (sync != null)
+                if (sync != null && --depth.Value == 0)
                 {
                     sync.Release();
                 }
@@ -77,11 +83,12 @@ namespace Belveren.Util
 
         private LightWeightSemaphore sync =
             new LightWeightSemaphore(DefaultConcurrentReads, DefaultConcurrentReads);
+        private ThreadLocal<int> readDepth = new ThreadLocal<int>();
         private Dictionary<TKey, TValue> dictionary;
 
         protected IDisposable EnterReadBlock()
         {
-            return new ReadBlock(sync);
+            return new ReadBlock(sync, readDepth);
         }
 
         protected IDisposable EnterWriteBlock()

@@ -513,7 +513,7 @@ namespace Belveren.Util
             EventHandler<ExpiredEventArgs> temp = this.itemsExpired;
             if (temp != null)
             {
-                this.itemsExpired(this, new ExpiredEventArgs(expiredItems));
+                temp(this, new ExpiredEventArgs(expiredItems));
             }
         }
 		#endregion

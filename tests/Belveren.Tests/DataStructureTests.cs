@@ -97,6 +97,10 @@ namespace Belveren.Tests
             Assert.Equal(new Set<int>(3), x & y);
             Assert.Equal(new Set<int>(1, 2), x - y);
             Assert.Equal(new Set<int>(1, 2, 4), x ^ y);
+            Set<string> upper = new Set<string>(StringComparer.OrdinalIgnoreCase, "Word");
+            Set<string> lower = new Set<string>(StringComparer.OrdinalIgnoreCase, "word");
+            Assert.True(upper.Equals(lower));
+            Assert.Equal(upper.GetHashCode(), lower.GetHashCode());
         }
 
         [Fact]

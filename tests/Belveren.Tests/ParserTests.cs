@@ -40,14 +40,19 @@ namespace Belveren.Tests
             Tokenizer num;
             Grammar sum = Sum(out num);
             List<int> seen = new List<int>();
+            string matched = null;
             sum.Match += delegate(Completion c)
             {
                 seen.AddRange(c.Children.Where(x => x.Type == "num").Select(x => (int)x.Value));
+                matched = c.Type;
             };
+            // Each transform works on what the one before it returned.
+            sum.Transform += delegate(Completion c) { return new Completion(c.Children, "total"); };
             sum.Transform += delegate(Completion c) { c.Value = c.Children.Where(x => x.Type == "num").Sum(x => (int)x.Value); return c; };
             sum.Validate += delegate(Completion c, ValidationResult r) { if ((int)c.Value > 100) r.Add(new TooLarge()); };
             Assert.True(sum.Parse(new StringReader("12+3+45")).Succeeded);
             Assert.Equal(new[] { 12, 3, 45 }, seen);
+            Assert.Equal("total", matched);
             Assert.IsType<TooLarge>(SingleFailure(sum, "99+2"));
         }
 

@@ -46,6 +46,21 @@ namespace Belveren.Tests
             }
         }
 
+        /// <summary>
+        /// Hands out one byte a read, as a network stream may.
+        /// </summary>
+        private class TrickleStream : MemoryStream
+        {
+            public TrickleStream(byte[] data) : base(data)
+            {
+            }
+
+            public override int Read(byte[] buffer, int offset, int count)
+            {
+                return base.Read(buffer, offset, Math.Min(count, 1));
+            }
+        }
+
         private class RecordingListener : TraceListener
         {
             public readonly List<string> Lines = new List<string>();
@@ -68,6 +83,9 @@ namespace Belveren.Tests
             Assert.Equal(new Date(2024, 3, 1), Date.Parse("2024-03-01", CultureInfo.InvariantCulture));
             Assert.True(Date.Past < date && date < Date.Future);
             Assert.Equal(Date.Future, Date.Future + TimeSpan.FromDays(1));
+            Assert.True(Date.Future.AddDays(1).IsFuture);
+            Assert.True(Date.Past.AddMonths(-1).IsPast);
+            Assert.Equal(Date.Today - TimeSpan.FromDays(1), default(Date) - TimeSpan.FromDays(1));
             InvalidOperationException e = Assert.Throws<InvalidOperationException>(() => Date.Past.Day);
             Assert.Equal("The date is Past and has no year, month or day.", e.Message);
             DateRange range = new DateRange(new Date(2024, 1, 1), new Date(2024, 1, 31));
@@ -130,6 +148,23 @@ namespace Belveren.Tests
             foreach (Thread thread in threads) thread.Start();
             foreach (Thread thread in threads) Assert.True(thread.Join(10000));
             Assert.Equal(2000, dictionary.Count);
+
+            // A lookup inside an enumeration goes on while a writer waits for the enumeration.
+            Thread writer = new Thread(() => dictionary[-1] = -1) { IsBackground = true };
+            Thread reader = new Thread(() =>
+            {
+                foreach (KeyValuePair<int, int> pair in dictionary)
+                {
+                    writer.Start();
+                    Thread.Sleep(300);
+                    dictionary.ContainsKey(pair.Key);
+                    break;
+                }
+            }) { IsBackground = true };
+            reader.Start();
+            Assert.True(reader.Join(10000));
+            Assert.True(writer.Join(10000));
+            Assert.Equal(-1, dictionary[-1]);
         }
 
         [Fact]
@@ -223,6 +258,10 @@ namespace Belveren.Tests
             MemoryStream destination = new MemoryStream();
             StreamUtil.Copy(new MemoryStream(new byte[] { 1, 2, 3, 4 }), destination, 3);
             Assert.Equal(new byte[] { 1, 2, 3 }, destination.ToArray());
+            destination = new MemoryStream();
+            StreamUtil.Copy(new TrickleStream(new byte[] { 1, 2, 3, 4 }), destination, 3);
+            Assert.Equal(new byte[] { 1, 2, 3 }, destination.ToArray());
+            Assert.Throws<IOException>(() => StreamUtil.Copy(new TrickleStream(new byte[] { 1 }), new MemoryStream(), 2));
         }
 
         [Fact]

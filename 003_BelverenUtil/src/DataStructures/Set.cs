@@ -162,8 +162,8 @@ namespace Belveren.Util.DataStructures {
 		public override int GetHashCode() {
 			int hash = 0;
 			// OR of item hashes keeps equal sets at equal hashes without regard to order, but it
-			// piles up set bits; a null item throws here.
-			foreach( T item in this ) { hash |= item.GetHashCode(); }
+			// piles up set bits; each item is hashed by this set's comparer, as Equals compares.
+			foreach( T item in this ) { hash |= Comparer.GetHashCode( item ); }
 			return hash;
 		}
 		#region Comparer

@@ -56,9 +56,9 @@ namespace Belveren.Util.Expressions {
                 int month = d.Month;
                 int day = d.Day;
                 int result_year = today.Year;
-                // The leap-day exception means that on 28 February a 29 February anniversary
-                // counts as already reached this year, instead of stepping back a year.
-                if(month > today.Month || month == today.Month && day > today.Day && !(day == 29 && month == 2 && today.Month == 2 && today.Day == 28)) {
+                // The leap-day exception means that on 28 February of a year without 29 February a
+                // 29 February anniversary counts as already reached, instead of stepping back a year.
+                if(month > today.Month || month == today.Month && day > today.Day && !(day == 29 && month == 2 && today.Month == 2 && today.Day == 28 && !DateTime.IsLeapYear(today.Year))) {
                     result_year--;
                 }
                 // 29 February only exists in leap years, so in other years the anniversary falls

@@ -86,8 +86,12 @@ namespace Belveren.Util.Parser
             {
                 return null;
             }
-            // Shows the item at the current position without consuming it. Once the buffer is
-            // exhausted, bufferPosition equals Count and this indexer throws.
+            // Shows the item at the current position without consuming it; an exhausted buffer
+            // shows nothing, as no buffer does.
+            if (bufferPosition >= buffer.Count)
+            {
+                return null;
+            }
             return buffer[bufferPosition].ToString();
         }
 
@@ -119,7 +123,8 @@ namespace Belveren.Util.Parser
 		/// </summary>
         public bool IsEOF
         {
-            get { return input.IsEOF; }
+            // Outputs still buffered from the last run are not at the end yet.
+            get { return input.IsEOF && (buffer == null || bufferPosition >= buffer.Count); }
         }
 
 		/// <summary>

@@ -108,7 +108,9 @@ namespace Belveren.Util.Parser
             if (result == null)
                 return null;
             Completion completion = new Completion(result, Type);
-            completion = transformEvent(completion);
+            // Each handler transforms the result of the one before it.
+            foreach (RuleTransformHandler transform in transformEvent.GetInvocationList())
+                completion = transform(completion);
             if (stream.IsOriginal)
             {
                 matchEvent(completion);

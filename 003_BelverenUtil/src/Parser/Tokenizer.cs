@@ -70,9 +70,10 @@ namespace Belveren.Util.Parser
             Token first = stream.LL();
             if (first != null && first.Type == Type)
             {
-                // With several handlers only the last one's return value is kept; null means the
-                // token is accepted but yields no completion.
-                first = transformHandler(first);
+                // Each handler transforms the result of the one before it; null means the token
+                // is accepted but yields no completion, and is passed on no further.
+                foreach (TokenTransformHandler transform in transformHandler.GetInvocationList())
+                    if (first != null) first = transform(first);
                 // An empty array marks a match with no output, unlike null, which marks no match.
                 if (first == null) return new Completion[] { };
                 else return new Completion[] { new Completion(first, Type) };
