@@ -40,6 +40,8 @@ namespace Belveren.CodeGen.Model
         private static object ConvertExpressionToObject(CodeElement element, string parentNamespace, string expression)
         {
             expression = expression.Trim();
+            // A name such as Type.Field starts with a letter or '_'; a number such as 1.5 does not.
+            bool startsWithName = expression.Length > 0 && (Char.IsLetter(expression[0]) || expression[0] == '_');
             if (expression.StartsWith("\"") && expression.EndsWith("\""))
             {
                 // Escape sequences such as \\ or \n are read the way the C# compiler reads them.
@@ -76,7 +78,7 @@ namespace Belveren.CodeGen.Model
             {
                 return true;
             }
-            else if (expression.Contains("|") && (Char.IsLetter(expression[0]) || expression[0] == '_'))
+            else if (expression.Contains("|") && startsWithName)
             {
                 // Enum members combined with |, such as AttributeTargets.Class | AttributeTargets.Struct,
                 // are read one by one and their values combined.
@@ -89,9 +91,9 @@ namespace Belveren.CodeGen.Model
                 }
                 return Enum.ToObject(member.GetType(), value);
             }
-            else if (expression.LastIndexOf('.') != -1 && (Char.IsLetter(expression[0]) || expression[0] == '_'))
+            else if (expression.LastIndexOf('.') != -1 && startsWithName)
             {
-                // Type.Field; a number such as 1.5 starts with a digit and is evaluated below.
+                // Type.Field; a number such as 1.5 is evaluated below.
                 string typeName = expression.Substring(0, expression.LastIndexOf('.'));
                 string fieldName = expression.Substring(expression.LastIndexOf('.') + 1);
 

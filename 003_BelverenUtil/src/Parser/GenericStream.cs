@@ -82,13 +82,9 @@ namespace Belveren.Util.Parser
         /// </returns>
         public override string ToString()
         {
-            if (buffer == null)
-            {
-                return null;
-            }
             // Shows the item at the current position without consuming it; an exhausted buffer
             // shows nothing, as no buffer does.
-            if (bufferPosition >= buffer.Count)
+            if (buffer == null || bufferPosition >= buffer.Count)
             {
                 return null;
             }
